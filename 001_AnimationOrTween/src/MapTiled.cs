@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+// エディタ上で直接動かせるようにするためのアノテーション
+[ExecuteInEditMode]
+public class MapTiled : MonoBehaviour {
+	
+}
