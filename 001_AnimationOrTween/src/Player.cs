@@ -90,6 +90,7 @@ public class Player : MonoBehaviour {
 	}
 
 	void Update () {
+		keyHit();
 	}
 	
 	void FixedUpdate () {
