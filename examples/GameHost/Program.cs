@@ -9,6 +9,9 @@ public static partial class GameHost {
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Setup();
+		string[] size = (Environment.GetEnvironmentVariable("SCREEN") ?? "800x480").Split('x');
+		EngineHost.screenWidth = int.Parse(size[0]);
+		EngineHost.screenHeight = int.Parse(size[1]);
 		EngineHost.sceneLoaded = name => Console.WriteLine("scene " + name);
 		EngineHost.LoadScene("Main");
 		EngineHost.Frame();
