@@ -20,9 +20,6 @@ namespace UnityEngine {
         /// other object is copied as it is.
         /// </summary>
         public static Object Instantiate(Object original) {
-            if (original == null) {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
             GameObject source = original as GameObject;
             if (source == null) {
                 Object clone = (Object)original.MemberwiseClone();
