@@ -179,9 +179,10 @@ namespace UnityEngine {
             }
             SphereCollider sphere = collider as SphereCollider;
             if (sphere != null) {
+                // The radius takes the largest of the transform's axis scales, whatever its rotation.
                 Vector3 s = tr.TransformPoint(Vector3.zero);
-                Vector3 scale = tr.TransformPoint(Vector3.one) - s;
-                float r = sphere.radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
+                float r = sphere.radius * Math.Max((tr.TransformPoint(Vector3.right) - s).magnitude,
+                    Math.Max((tr.TransformPoint(Vector3.up) - s).magnitude, (tr.TransformPoint(Vector3.forward) - s).magnitude));
                 Vector3 oc = origin - tr.TransformPoint(sphere.center);
                 float b = oc.x * d.x + oc.y * d.y + oc.z * d.z, c = oc.x * oc.x + oc.y * oc.y + oc.z * oc.z - r * r;
                 if (c <= 0 || b * b - c < 0) {

@@ -116,11 +116,10 @@ namespace UnityEngine {
             }
             Input.down.Clear();
             Input.up.Clear();
-            if (Input.touchCount > 0) {
-                Input.touchList = Input.touchList[0].phase == TouchPhase.Ended ? new Touch[0] : Input.touchList;
-                if (Input.touchCount > 0) {
-                    Input.touchList[0].phase = TouchPhase.Stationary;
-                }
+            if (Input.touchCount > 0 && Input.touchList[0].phase == TouchPhase.Ended) {
+                Input.touchList = new Touch[0];
+            } else if (Input.touchCount > 0) {
+                Input.touchList[0].phase = TouchPhase.Stationary;
             }
             foreach (Object obj in destroyQueue.ToArray()) {
                 Object.DestroyImmediate(obj);
