@@ -33,7 +33,7 @@ public static partial class GameHost {
 			switch (words[0]) {
 			case "click":
 				GameObject button = Find(words);
-				if (button.collider == null || !button.collider.enabled) {
+				if (button.collider == null || !button.collider.enabled || Flat(button)) {
 					Console.WriteLine(button.name + " takes no click");
 				} else {
 					button.SendMessage("OnClick");
@@ -137,6 +137,13 @@ public static partial class GameHost {
 	}
 
 	/// <summary>
+	/// Whether the object's world scale is 0, so it has no area to see or click.
+	/// </summary>
+	private static bool Flat(GameObject go) {
+		return (go.transform.TransformPoint(Vector3.one) - go.transform.position).magnitude < 1e-4f;
+	}
+
+	/// <summary>
 	/// One line per visible object: an enabled renderer, or a UI widget with alpha above 0, and a
 	/// scale above 0.
 	/// </summary>
@@ -144,7 +151,7 @@ public static partial class GameHost {
 		foreach (GameObject go in EngineHost.objects) {
 			UIWidget widget = go.GetComponent<UIWidget>();
 			bool shown = (go.renderer != null && go.renderer.enabled) || (widget != null && widget.alpha > 0);
-			if (!shown || (go.transform.TransformPoint(Vector3.one) - go.transform.position).magnitude < 1e-4f) {
+			if (!shown || Flat(go)) {
 				continue;
 			}
 			string line = go.name + " " + go.transform.position;
@@ -156,6 +163,19 @@ public static partial class GameHost {
 			}
 			if (widget != null) {
 				line += " alpha " + widget.alpha.ToString("0.00", CultureInfo.InvariantCulture);
+			}
+			if (go.transform.eulerAngles.magnitude > 0.01f) {
+				line += " rotation " + go.transform.eulerAngles;
+			}
+			if (go.renderer != null) {
+				Material material = go.renderer.sharedMaterial;
+				Color c = material.color;
+				if (c.r != 1 || c.g != 1 || c.b != 1 || c.a != 1) {
+					line += string.Format(CultureInfo.InvariantCulture, " color ({0:F2}, {1:F2}, {2:F2}, {3:F2})", c.r, c.g, c.b, c.a);
+				}
+				if (material.mainTexture != null) {
+					line += " texture " + material.mainTexture.name;
+				}
 			}
 			Console.WriteLine(line);
 		}

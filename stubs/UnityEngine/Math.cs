@@ -131,7 +131,7 @@ namespace UnityEngine {
             if (a < 0) {
                 a += 360.0;
             }
-            return a > 359.999 ? 0f : (float)a;
+            return a > 359.999 || a == 0 ? 0f : (float)a;
         }
     }
 
