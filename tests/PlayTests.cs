@@ -37,7 +37,7 @@ public class PlayTests : HostTest {
 		Run("wait 0.6");
 		Assert.False(player.IsDead());
 		Assert.True(player.renderer.enabled);
-		Assert.Equal(new Vector3(-10, 1, 0).ToString(), player.transform.position.ToString());
+		Assert.Equal(new Vector3(-10.25f, 1, 0).ToString(), player.transform.position.ToString());
 		Assert.Equal(0f, Find("Map").transform.localEulerAngles.y, 3);
 		Assert.Equal(Vector3.zero, Find("Map").GetComponent<MapRotater>().rotateManager);
 		Assert.True(Find("HorizonLeft").renderer.enabled);

@@ -147,7 +147,7 @@ public static partial class GameHost {
 		Block<StarSwitch>("StarSwitch", map, -2, -3, 0);
 		Saw saw = Block<Saw>("Saw", map, -1, -3, 0, typeof(SphereCollider));
 		saw.movable = new Saw.GizmoMovable { speed = 1, start = new Vector3(-0.3f, 0, 0), end = new Vector3(0.3f, 0, 0) };
-		Make("Blade", saw.transform, 0, 0, 0, typeof(Renderer));
+		Make("Blade", saw.transform, 0, 0, 0);
 		Block<Normal>("Hook", map, 1, -3, 0);
 
 		Block<Normal>("Normal", map, -6, -5, 0);
@@ -166,6 +166,8 @@ public static partial class GameHost {
 		Block<Normal>("Behind", map, -6, -1, 1);
 		foreach (float x in new[] { -3f, 3f }) {
 			Star star = Block<Star>("Star", map, x, -1, 0, typeof(SphereCollider));
+			star.onTexture = new Texture2D { name = "star on" };
+			star.offTexture = new Texture2D { name = "star off" };
 			Make("StarModel", star.transform, 0, 0, 0, typeof(Renderer));
 		}
 		Block<RivisionBlock>("RivisionBlock", map, 0, -1, 0);
@@ -173,11 +175,12 @@ public static partial class GameHost {
 		Block<HorizonRight>("HorizonRight", map, 8, 1, 0);
 		Block<FlipVertical>("FlipVertical", map, 6, 1, 0);
 
-		MakePlayer(-10, 1);
 		GameObject platform = Make("Platform", null, -10, -1, 0, typeof(BoxCollider), typeof(Renderer), typeof(CrunchPlatformColliders));
 		platform.tag = "Platform";
 		platform.GetComponent<BoxCollider>().center = new Vector3(0.25f, 0, 0);
 		platform.GetComponent<BoxCollider>().size = new Vector3(3, 1, 1);
+		// Built after the platform, so Player.Start records the place the platform sets it to.
+		MakePlayer(-10, 1);
 
 		GameObject panel = Make("Panel", root, 0, 0, 0, typeof(UIPanel), typeof(ResetPanel));
 		Make("Timer", panel.transform, 0, 220, 0, typeof(UILabel), typeof(LabelTimer)).GetComponent<LabelTimer>().timer = 60;
