@@ -250,24 +250,27 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// Keeps downloaded bytes by url and version for the run.
+    /// Keeps each download as a file in persistentDataPath/Cache, named from its url and version,
+    /// so it lasts from one run to the next.
     /// </summary>
     public static class Caching {
-        private static readonly Dictionary<string, byte[]> cache = new Dictionary<string, byte[]>();
-
         public static bool ready { get { return true; } }
 
         public static bool IsVersionCached(string url, int version) {
-            return Get(url, version) != null;
+            return File.Exists(FileOf(url, version));
         }
 
         internal static byte[] Get(string url, int version) {
-            byte[] bytes;
-            return cache.TryGetValue(version + " " + url, out bytes) ? bytes : null;
+            return IsVersionCached(url, version) ? File.ReadAllBytes(FileOf(url, version)) : null;
         }
 
         internal static void Store(string url, int version, byte[] bytes) {
-            cache[version + " " + url] = bytes;
+            Directory.CreateDirectory(Path.GetDirectoryName(FileOf(url, version)));
+            File.WriteAllBytes(FileOf(url, version), bytes);
+        }
+
+        private static string FileOf(string url, int version) {
+            return Path.Combine(Application.persistentDataPath, "Cache", version + " " + Uri.EscapeDataString(url));
         }
     }
 }
