@@ -10,7 +10,8 @@ namespace Rotorz.TileSystem
     /// </summary>
     NextBest,
     /// <summary>
-    /// Only a match on all four edges wins over the default orientation.
+    /// The default orientation, unless a candidate matches all four edges, or two edges with more
+    /// corners than those before it.
     /// </summary>
     UseDefault
   }
