@@ -164,8 +164,9 @@ public static partial class GameHost {
 			if (widget != null) {
 				line += " alpha " + widget.alpha.ToString("0.00", CultureInfo.InvariantCulture);
 			}
-			if (go.transform.eulerAngles.magnitude > 0.01f) {
-				line += " rotation " + go.transform.eulerAngles;
+			Vector3 rotation = go.transform.eulerAngles;
+			if (rotation.magnitude > 0.01f) {
+				line += " rotation " + rotation;
 			}
 			if (go.renderer != null) {
 				Material material = go.renderer.sharedMaterial;

@@ -261,12 +261,14 @@ namespace UnityEngine {
         }
 
         internal static byte[] Get(string url, int version) {
-            return IsVersionCached(url, version) ? File.ReadAllBytes(FileOf(url, version)) : null;
+            string file = FileOf(url, version);
+            return File.Exists(file) ? File.ReadAllBytes(file) : null;
         }
 
         internal static void Store(string url, int version, byte[] bytes) {
-            Directory.CreateDirectory(Path.GetDirectoryName(FileOf(url, version)));
-            File.WriteAllBytes(FileOf(url, version), bytes);
+            string file = FileOf(url, version);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, bytes);
         }
 
         private static string FileOf(string url, int version) {
