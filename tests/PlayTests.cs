@@ -222,6 +222,19 @@ public class PlayTests : HostTest {
 		Assert.Equal(-3f, hook.transform.position.x, 2);
 		Assert.Equal(0f, Find("Chain(Clone)").transform.localScale.x, 2);
 		Assert.True(Find("StarSwitch").collider.enabled);
+
+		// Every chain of the turn's group extended: the pull runs once, not every frame.
+		EngineHost.LoadScene("Game");
+		Chain chain = Find("Chain").GetComponent<Chain>();
+		chain.LEFT = chain.DOWN = true;
+		Find("Normal").transform.position = new Vector3(-6, -3, 0);
+		EngineHost.Frame();
+		Run("hit Chain top", "wait 0.5", "hit Chain top");
+		chain.chainAudio.isPlaying = false;
+		Run("wait 0.5");
+		Assert.False(chain.chainAudio.isPlaying);
+		Assert.Equal(-5f, Find("Normal").transform.position.x, 2);
+		Assert.Equal(-4f, Find("Jump").transform.position.y, 2);
 	}
 
 	[Fact]

@@ -250,7 +250,7 @@ public class Chain : RivisionBlock
 			
 		if (BACK) {
 			backArrow.renderer.material.color = new Color (1, 1, 1, 1);
-			backArrow.transform.localEulerAngles = new Vector3 (0, 0, 180);
+			backArrow.transform.localEulerAngles = new Vector3 (0, 0, 0);
 			backChain.transform.localScale = new Vector3 (0, 0.4f, 0);
 			backChain.transform.localPosition = new Vector3 (0, 0, 0.5f);
 			backObject = null;
@@ -654,6 +654,8 @@ public class Chain : RivisionBlock
 	private void pull ()
 	{
 		bool isChainMove = false;
+		// Left as PULLING when every pulled chain starts its tween, so Update does not pull again.
+		state = STATE.PULLING;
 		// Screen-plane directions are pulled only at Y 0 or 180 and depth directions only at Y 90
 		// or 270. The other set keeps its chains as they are.
 		if (mapRotationY == 0 || mapRotationY == 180) {
