@@ -136,6 +136,17 @@ public class PlayTests : HostTest {
 		Assert.Equal(0f, WorldZ(Find("Behind")), 3);
 		Run("enter Dash");
 		Assert.False(Find("Dash").collider.enabled);
+
+		// Turned left twice (yaw -180), the nearest block left in the cell takes the Dash's place.
+		Play();
+		Find("Dash").transform.position = new Vector3(5, -1, 0);
+		Find("Behind").transform.position = new Vector3(5, -1, -1);
+		Find("Normal").transform.position = new Vector3(5, -1, -2);
+		Run("enter HorizonLeft", "wait 0.8");
+		Find("Map").GetComponent<MapRotater>().RotateMap(0, -90, 0);
+		Run("wait 0.8", "enter Dash");
+		Assert.True(Find("Behind").collider.enabled);
+		Assert.False(Find("Normal").collider.enabled);
 	}
 
 	[Fact]

@@ -249,7 +249,8 @@ public class MapRotater : MonoBehaviour {
 		GameObject targetBlock = null;
 		
 		int rx = Mathf.RoundToInt( rotateManager.x );
-		int ry = Mathf.RoundToInt( rotateManager.y );
+		// A left turn sums to a negative yaw, so -180 is taken as 180 and -90 as 270.
+		int ry = (Mathf.RoundToInt( rotateManager.y ) + 360) % 360;
 		int rz = Mathf.RoundToInt( rotateManager.z );
 		
 		foreach(GameObject block in blocks){
