@@ -91,10 +91,10 @@ public class Player : MonoBehaviour {
 
 	void Update () {
 		keyHit();
+		touchHit();
 	}
 	
 	void FixedUpdate () {
-		touchHit();
 		// Holding right from rest gives 1.2, 2.4, 3.6, then a clamp to 4.0, which is 0.2 s to top
 		// speed.
 		timer += Time.deltaTime;

@@ -21,11 +21,6 @@ public class ScrollWorld : MonoBehaviour
 	// 매 프레임마다 호출되는 함수
 	void  Update ()
 	{
-
-	}
-	
-	void  FixedUpdate ()
-	{
 		#region Touch Input System
 		// 한개 이상의 터치가 있는지
 		if (0 < Input.touchCount)
