@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -22,8 +23,15 @@ public class SystemTests : HostTest {
 	public void MapBundlesAreDownloadedOnceThenServedFromTheCache() {
 		using (MapServer server = new MapServer(new Dictionary<string, string> {
 				{ "version.xml", "<1 version=3/>\n<2 version=4/>" }, { "1.unity3d", "one" }, { "2.unity3d", "two" } })) {
-			Load("Main");
+			EngineHost.LoadScene("Main");
+			// Named for BundleURL's asset, the name is not looked for in the other stages' bundles.
+			Find("CachingLoad").GetComponent<CachingLoad>().AssetName = "1";
+			TextWriter output = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
 			Run("wait 0.1");
+			Console.SetOut(output);
+			Assert.DoesNotContain("Exception", log.ToString());
 			Assert.True(Caching.IsVersionCached(server.domain + "/maps/5/easy/2.unity3d", 4));
 			Assert.True(Caching.IsVersionCached(server.domain + "/maps/5/easy/1.unity3d", 1));
 			Assert.Equal(2, server.Count("1.unity3d"));

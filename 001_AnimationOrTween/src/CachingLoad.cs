@@ -15,7 +15,7 @@ public class CachingLoad : MonoBehaviour
 	
 	public string DOMAIN = "http://203.0.113.10/~mapserver";
 	
-	IEnumerator DownloadAndCache(string url, int version)
+	IEnumerator DownloadAndCache(string url, int version, bool instantiate)
 	{
 		// Wait for the Caching system to be ready
 		while (!Caching.ready)
@@ -30,11 +30,15 @@ public class CachingLoad : MonoBehaviour
 			
 			if(www.error != null)
 			{
+				Debug.Log(www.error);
 			}else
 			{
 				AssetBundle bundle = www.assetBundle;
 				
-				if (AssetName == string.Empty)
+				if (!instantiate)
+				{
+					// A stage only pre-cached is not instantiated.
+				}else if (AssetName == string.Empty)
 				{
 					Instantiate(bundle.mainAsset);
 				}else
@@ -56,6 +60,7 @@ public class CachingLoad : MonoBehaviour
 			
 			if(www.error != null)
 			{
+				Debug.Log(www.error);
 			}else
 			{	
 				int[] mapVersions = new int[21];
@@ -67,7 +72,7 @@ public class CachingLoad : MonoBehaviour
 	
 					if(!isVersionCached)
 					{
-						StartCoroutine(DownloadAndCache(DOMAIN+"/maps/"+world+"/"+((diffcult == 0) ? "easy" : "hard") +"/"+(i+1)+".unity3d",mapVersions[i]));
+						StartCoroutine(DownloadAndCache(DOMAIN+"/maps/"+world+"/"+((diffcult == 0) ? "easy" : "hard") +"/"+(i+1)+".unity3d",mapVersions[i],false));
 					}
 				}
 			}
@@ -98,7 +103,7 @@ public class CachingLoad : MonoBehaviour
 	{
 		StartCoroutine(DownloadMapVersions(5, 0));
 		
-		StartCoroutine(DownloadAndCache(BundleURL,version));
+		StartCoroutine(DownloadAndCache(BundleURL,version,true));
 	}
 
 	private int getLevelFromXML(string str)
