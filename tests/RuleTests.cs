@@ -13,8 +13,8 @@ public class RuleTests : HostTest {
 		Assert.Equal(ColliderDirection.LEFT, ColliderDirection.getColliderDirection(new Vector3(0.1f, 0, 0)));
 		Physics.gravity = new Vector3(0, 9.81f, 0);
 		try {
-			Assert.Equal(ColliderDirection.TOP, ColliderDirection.getColliderDirection(new Vector3(0, 0.96f, 0)));
-			Assert.Equal(ColliderDirection.LEFT, ColliderDirection.getColliderDirection(new Vector3(0, 0.95f, 0)));
+			Assert.Equal(ColliderDirection.TOP, ColliderDirection.getColliderDirection(new Vector3(0, 0.51f, 0)));
+			Assert.Equal(ColliderDirection.LEFT, ColliderDirection.getColliderDirection(new Vector3(0, 0.5f, 0)));
 			Assert.Equal(ColliderDirection.BOTTOM, ColliderDirection.getColliderDirection(new Vector3(0, -0.71f, 0)));
 			Assert.Equal(ColliderDirection.RIGHT, ColliderDirection.getColliderDirection(new Vector3(0.1f, 0, 0)));
 		} finally {

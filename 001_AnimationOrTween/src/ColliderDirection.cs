@@ -33,7 +33,7 @@ public static class ColliderDirection {
         }
         else {
             Debug.Log(normal.y);
-            if (normal.y > 0.95f) {
+            if (normal.y > 0.5f) {
                 return ColliderDirection.TOP;
             }
             else if (normal.y < -0.7f) {
