@@ -174,6 +174,8 @@ public class TileTests {
 		Assert.Null(basic.GetNthMaterial(2));
 		Assert.Same(variationRenderer.sharedMaterial, oriented.GetNthMaterial(0));
 		Assert.Null(oriented.GetNthMaterial(1));
+		oriented.transform.GetChild(0).GetComponent<TileBrushOrientation>().variations[1] = null;
+		Assert.Same(variationRenderer.sharedMaterial, oriented.GetNthMaterial(0));
 	}
 
 	private class RecordingUtility : InternalUtility {

@@ -263,12 +263,15 @@ namespace Rotorz.TileSystem
       // Find all materials of variations.
       var materials = new System.Collections.Generic.List<Material>();
 
-      // Both paths collect the shared materials of every variation's renderers.
+      // Both paths collect the shared materials of every variation's renderers; an empty slot is
+      // skipped.
       if (Application.isEditor)
       {
         foreach (Object o in oriComp.variations)
         {
           GameObject variationObject = (GameObject)o;
+          if (variationObject == null)
+            continue;
           Renderer[] renderers = this.EditorGetComponentsInChildren<Renderer>(variationObject.transform);
           for (int j = 0; j < renderers.Length; ++j)
           {
@@ -282,6 +285,8 @@ namespace Rotorz.TileSystem
         foreach (Object o in oriComp.variations)
         {
           GameObject variationObject = (GameObject)o;
+          if (variationObject == null)
+            continue;
           Renderer[] renderers = variationObject.GetComponentsInChildren<Renderer>();
           for (int j = 0; j < renderers.Length; ++j)
           {
